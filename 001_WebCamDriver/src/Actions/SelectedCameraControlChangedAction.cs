@@ -1,0 +1,7 @@
+namespace WebCamDriver.Actions
+{
+    public class SelectedCameraControlChangedAction : Redux.IAction
+    {
+        public string MacAddress { get; set; }
+    }
+}
