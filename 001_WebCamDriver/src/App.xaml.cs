@@ -4,12 +4,18 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
+using CameraDiscoveryCore;
+using CameraDiscoveryCore.Models.States;
 using NLog;
 using Prism.DryIoc;
 using Prism.Ioc;
+using Redux;
+using WebCamDriver.Models;
+using WebCamDriver.Models.Middlewares;
+using WebCamDriver.Models.States;
 using WebCamDriver.Properties;
+using WebCamDriver.ViewModels;
 using WebCamDriver.Views;
-using Setting = WebCamDriver.Libs.Environments.Setting;
 
 namespace WebCamDriver
 {
@@ -60,6 +66,54 @@ namespace WebCamDriver
         protected override Window CreateShell()
         {
             return Container.Resolve<MainWindow>();
+        }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterInstance<IStore<State>>(StoreBuilder.Create(
+                containerRegistry,
+                FileIO.Instance,
+                CameraProtocolFactory.Instance,
+                ExecuteProcess.Instance));
+            containerRegistry.RegisterInstance<IStore<DiscoveryState>>(DiscoveryStoreFactory.Create());
+
+            containerRegistry.RegisterDialog<CameraLogin, CameraLoginViewModel>();
+            containerRegistry.RegisterDialog<FindCameraDialog, FindCameraDialogViewModel>();
+            containerRegistry.RegisterDialog<MessageDialog, MessageDialogViewModel>();
+            containerRegistry.RegisterDialog<VersionDialog, VersionDialogViewModel>();
+            containerRegistry.RegisterDialog<LicenseDialog, LicenseDialogViewModel>();
+        }
+
+        /// <summary>
+        /// A second start brings the running instance's window to the front and ends; the first
+        /// one keeps the system awake until it exits.
+        /// </summary>
+        private void PrismApplicationStartup(object sender, StartupEventArgs e)
+        {
+            if (!mutex.WaitOne(0, false))
+            {
+                var previous = GetPreviousProcess();
+                if (previous != null)
+                {
+                    var handle = previous.MainWindowHandle;
+                    if (IsIconic(handle))
+                    {
+                        ShowWindowAsync(handle, _sw_restore);
+                    }
+                    SetForegroundWindow(handle);
+                }
+
+                // The mutex belongs to the running instance, so this one only drops its handle
+                // and PrismApplicationExit releases nothing.
+                mutex.Close();
+                mutex = null;
+                Logger.Info("Another instance is running.");
+                Shutdown();
+                return;
+            }
+
+            // スリープ禁止
+            SetThreadExecutionState(ExecutionState.Continuous | ExecutionState.SystemRequired);
         }
 
         /// <summary>

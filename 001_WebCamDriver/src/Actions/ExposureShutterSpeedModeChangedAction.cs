@@ -1,5 +1,5 @@
 using Redux;
-using WebCamDriver.Models.States.Exposure;
+using static WebCamDriver.Models.States.Exposure;
 
 namespace WebCamDriver.Actions
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Redux;
-using WebCamDriver.Models.States.Exposure;
+using static WebCamDriver.Models.States.Exposure;
 
 namespace WebCamDriver.Actions
 {

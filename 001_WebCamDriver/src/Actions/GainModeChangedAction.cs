@@ -1,5 +1,5 @@
 using Redux;
-using WebCamDriver.Models.States.Gain;
+using static WebCamDriver.Models.States.Gain;
 
 namespace WebCamDriver.Actions
 {

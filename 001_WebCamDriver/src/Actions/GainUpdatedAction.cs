@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Redux;
-using WebCamDriver.Models.States.Gain;
+using static WebCamDriver.Models.States.Gain;
 
 namespace WebCamDriver.Actions
 {

@@ -1,5 +1,5 @@
 using Redux;
-using WebCamDriver.Models.States.Iris;
+using static WebCamDriver.Models.States.Iris;
 
 namespace WebCamDriver.Actions
 {

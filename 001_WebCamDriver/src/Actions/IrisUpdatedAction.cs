@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Redux;
-using WebCamDriver.Models.States.Iris;
+using static WebCamDriver.Models.States.Iris;
 
 
 namespace WebCamDriver.Actions

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Interactivity;
+using Microsoft.Xaml.Behaviors;
 
 namespace WebCamDriver.Interactions
 {
@@ -9,7 +9,7 @@ namespace WebCamDriver.Interactions
     /// Lets the mouse wheel scroll the surrounding container instead of changing the selection of a
     /// closed combo box.
     /// </summary>
-    [System.Windows.Interactivity.TypeConstraintAttribute(typeof(ComboBox))]
+    [Microsoft.Xaml.Behaviors.TypeConstraintAttribute(typeof(ComboBox))]
     public class ComboBoxMouseWheelBehavior : Behavior<ComboBox>
     {
         public static readonly DependencyProperty IsMouseWheelDisabledDependencyProperty =

@@ -194,8 +194,8 @@ namespace WebCamDriver.ViewModels
 
             // Only changes to ApplicationState trigger StateChanged; the subscription must be
             // disposed in OnDialogClosed.
-            _unsubscriber = _store.DistinctUntilChanged(state => new b<ApplicationState>
-                                           (state.ApplicationState))
+            _unsubscriber = _store.DistinctUntilChanged(state => new DetectChanged<ApplicationState>
+                                           { Entity = state.ApplicationState })
                                   .Subscribe(_ => StateChanged());
         }
 

@@ -1,9 +1,7 @@
 using CameraDiscoveryCore.Actions;
-using CameraDiscoveryCore.Enums;
 using CameraDiscoveryCore.Models.States;
 using Prism.Commands;
 using Prism.Mvvm;
-using Prism.Regions;
 using Prism.Services.Dialogs;
 using Redux;
 using System;

@@ -6,11 +6,11 @@ using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using WebCamDriver.Models.States;
-using WebCamDriver.Models.States.Exposure;
-using WebCamDriver.Models.States.Gain;
-using WebCamDriver.Models.States.Iris;
-using WebCamDriver.Models.States.Standby;
-using WebCamDriver.Models.States.WhiteBalance;
+using static WebCamDriver.Models.States.Exposure;
+using static WebCamDriver.Models.States.Gain;
+using static WebCamDriver.Models.States.Iris;
+using static WebCamDriver.Models.States.Standby;
+using static WebCamDriver.Models.States.WhiteBalance;
 
 namespace WebCamDriver.Models.Middlewares
 {

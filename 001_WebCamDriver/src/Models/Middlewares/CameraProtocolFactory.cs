@@ -4,7 +4,7 @@ using System.Net.Security;
 using System.Security.Authentication;
 using System;
 using System.Threading.Tasks;
-using WebCamDriver.Models.States.Standby;
+using static WebCamDriver.Models.States.Standby;
 
 namespace WebCamDriver.Models.Middlewares
 {

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using WebCamDriver.Utilities.Middlewares;
 
 namespace WebCamDriver.Models.Middlewares
 {

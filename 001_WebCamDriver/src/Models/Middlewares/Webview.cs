@@ -8,12 +8,11 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using WebCamDriver.Models.States;
-using WebCamDriver.Models.States.Exposure;
-using WebCamDriver.Models.States.Gain;
-using WebCamDriver.Models.States.Iris;
-using WebCamDriver.Models.States.Standby;
-using WebCamDriver.Models.States.WhiteBalance;
-using WebCamDriver.Models.UseCases;
+using static WebCamDriver.Models.States.Exposure;
+using static WebCamDriver.Models.States.Gain;
+using static WebCamDriver.Models.States.Iris;
+using static WebCamDriver.Models.States.Standby;
+using static WebCamDriver.Models.States.WhiteBalance;
 
 namespace WebCamDriver.Models.Middlewares
 {

@@ -5,8 +5,6 @@ using WebCamDriver.Models.States;
 using System.Collections.Generic;
 using WebCamDriver.Models.Middlewares;
 using System.Collections.Immutable;
-using Prism.Regions;
-using Prism.Events;
 using NLog;
 
 namespace WebCamDriver.Models.Reducers
