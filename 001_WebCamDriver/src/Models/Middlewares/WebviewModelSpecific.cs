@@ -72,8 +72,10 @@ namespace WebCamDriver.Models.Middlewares
             JsonSerializerOptions options)
         {
             // Any other token, including a JSON null, gives null rather than an empty dictionary.
+            // An object or array in its place is skipped whole, as the serializer requires.
             if (reader.TokenType != JsonTokenType.StartArray)
             {
+                reader.Skip();
                 return null;
             }
 
