@@ -1,0 +1,202 @@
+using System;
+using System.Linq;
+using CameraDiscoveryCore;
+using CameraStandIn;
+using Prism.DryIoc;
+using Prism.Services.Dialogs;
+using Redux;
+using WebCamDriver.Actions;
+using WebCamDriver.Models;
+using WebCamDriver.Models.Middlewares;
+using WebCamDriver.Models.States;
+using WebCamDriver.Properties;
+using WebCamDriver.ViewModels;
+using Xunit;
+
+namespace WebCamDriver.Tests
+{
+    /// <summary>The camera jobs through the store as the program joins it, against the camera stand-in.</summary>
+    public sealed class CameraJobTests : IDisposable
+    {
+        private readonly RecordingProcess _process = new RecordingProcess();
+        private readonly IStore<State> _store;
+        private readonly System.Collections.Generic.List<IDisposable> _cameras = new System.Collections.Generic.List<IDisposable>();
+
+        public CameraJobTests()
+        {
+            _store = StoreBuilder.Create(new DryIocContainerExtension(), FileIO.Instance, CameraProtocolFactory.Instance, _process);
+        }
+
+        public void Dispose() => _cameras.ForEach(c => c.Dispose());
+
+        private CameraStandIn.CameraStandIn StartCamera(CameraOptions options)
+        {
+            var camera = new CameraStandIn.CameraStandIn(options).Start();
+            _cameras.Add(camera);
+            return camera;
+        }
+
+        private Camera Connect(CameraStandIn.CameraStandIn camera, string user = "root", string password = "camera", int count = 1, bool isGuest = false)
+        {
+            var lastMessage = _store.GetState().ApplicationState.Message.Entity;
+            _store.Dispatch(new ConnectButtonClickedAction
+            {
+                CameraName = "Stage", IPv4Address = "127.0.0.1", Port = (uint)camera.Port, RTSPportNo = 554,
+                UserName = user, Password = password, IsGuest = isGuest, CameraCount = count,
+            });
+            Eventually.Until(() => _store.GetState().ApplicationState.CameraList.Entity.Any(c => c.CameraCount == count)
+                                   || _store.GetState().ApplicationState.Message.Entity != lastMessage, "the connect result");
+            return _store.GetState().ApplicationState.CameraList.Entity.SingleOrDefault(c => c.CameraCount == count);
+        }
+
+        private string FailureOf(Func<Camera> connect)
+        {
+            Assert.Null(connect());
+            return _store.GetState().ApplicationState.Message.Entity.Sentence;
+        }
+
+        [Fact]
+        public void AddListsTheCameraAsItDescribesItself()
+        {
+            var camera = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:01", Model = "Selnevel CR-N700", Firmware = "2.1.0" });
+
+            var added = Connect(camera);
+
+            Assert.Equal(("00:1A:2B:00:00:01", "CR-N700", "2.1.0", CameraState.Connectable, (uint)camera.Port, "Stage"),
+                         (added.MacAddress, added.ModelName, added.FirmVersion, added.State, added.PortNo, added.CameraName));
+            Assert.True(CameraProtocolFactory.Instance.ExistsCameraProtocol("00:1A:2B:00:00:011"));
+            CameraProtocolFactory.Instance.RemoveCameraProtocol("00:1A:2B:00:00:011");
+        }
+
+        [Fact]
+        public void AddReportsEachRefusalAsItsMessage()
+        {
+            var camera = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:02", IsGuestAllowed = false });
+            var stranger = StartCamera(new CameraOptions { ShowsHardwareAddress = false });
+
+            Assert.Equal(Resources.err_userAuthFailed, FailureOf(() => Connect(camera, password: "wrong")));
+            Assert.Equal(Resources.err_canNotConnectGuestUser, FailureOf(() => Connect(camera, user: "", password: "", isGuest: true)));
+            Assert.Equal(Resources.err_notConnectTargetCamera, FailureOf(() => Connect(stranger)));
+            stranger.Dispose();
+            Assert.Equal(Resources.err_couldNotConnectCamera, FailureOf(() => Connect(stranger)));
+        }
+
+        [Fact]
+        public void SearchListsTheSupportedCameraAndReturnsItsAddress()
+        {
+            var supported = StartCamera(new CameraOptions { MacAddress = "00-1a-2b-00-00-03", Model = "CR-N300" });
+            var other = StartCamera(new CameraOptions { MacAddress = "00-1a-2b-00-00-04", Model = "XX-100" });
+            Environment.SetEnvironmentVariable(DiscoveryStoreFactory.HostsVariable, $"127.0.0.1:{supported.Port},127.0.0.1:{other.Port}");
+            var dialog = new FindCameraDialogViewModel(DiscoveryStoreFactory.Create(), _store);
+            IDialogResult result = null;
+            dialog.RequestClose += r => result = r;
+
+            dialog.OnDialogOpened(new DialogParameters());
+            Eventually.Until(() => dialog.CanReSearchClick, "the search to end");
+            dialog.SelectedCamera = Assert.Single(dialog.CameraList);
+            dialog.OnOkButtonClicked.Execute();
+            dialog.OnDialogClosed();
+
+            Assert.Equal(("001A2B000003", "CR-N300"), (dialog.SelectedCamera.MacAddress, dialog.SelectedCamera.ModelName));
+            Assert.Equal(ButtonResult.OK, result.Result);
+            Assert.Equal("127.0.0.1", result.Parameters.GetValue<string>("SelectedItem"));
+        }
+
+        [Fact]
+        public void EditReplacesTheEntryOnlyForTheSameCamera()
+        {
+            var camera = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:05" });
+            var other = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:06" });
+            Connect(camera, count: 2);
+
+            _store.Dispatch(new EditDialogConnectButtonClickedAction
+            {
+                CameraName = "Renamed", IPv4Address = "127.0.0.1", Port = (uint)camera.Port, RTSPportNo = 8554,
+                UserName = "root", Password = "camera", MacAddress = "00:1A:2B:00:00:05", CameraCount = 2,
+            });
+            Eventually.Until(() => _store.GetState().ApplicationState.CameraList.Entity.Single().CameraName == "Renamed", "the edit");
+            Assert.Equal((2, 8554u), (_store.GetState().ApplicationState.CameraList.Entity.Single().CameraCount,
+                                      _store.GetState().ApplicationState.CameraList.Entity.Single().RTSPPortNo));
+
+            _store.Dispatch(new EditDialogConnectButtonClickedAction
+            {
+                CameraName = "Elsewhere", IPv4Address = "127.0.0.1", Port = (uint)other.Port,
+                UserName = "root", Password = "camera", MacAddress = "00:1A:2B:00:00:05", CameraCount = 2,
+            });
+            Eventually.Until(() => _store.GetState().ApplicationState.Message.Entity != null, "the refusal");
+            Assert.Equal(Resources.err_notEditedCamera, _store.GetState().ApplicationState.Message.Entity.Sentence);
+            Assert.Equal("Renamed", _store.GetState().ApplicationState.CameraList.Entity.Single().CameraName);
+        }
+
+        [Fact]
+        public void RestoreConnectsReachableCamerasAndDropsUnsupportedOnes()
+        {
+            var reachable = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:07" });
+            var unsupported = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:08", Model = "XX-100" });
+            var unreachablePort = CameraStandIn.CameraStandIn.FreePort();
+            _store.Dispatch(new ApplicationConfigRestoredAction { SupportCameraList = { { "CR-", "/rtpstream/config" } } });
+            _store.Dispatch(new CameraConnectedAction { MacAddress = "00:1A:2B:00:00:07", CameraName = "cam07", HostName = "127.0.0.1", PortNo = (uint)reachable.Port, UserName = "root", Password = "camera", CameraCount = 1 });
+            _store.Dispatch(new CameraConnectedAction { MacAddress = "00:1A:2B:00:00:08", CameraName = "cam08", HostName = "127.0.0.1", PortNo = (uint)unsupported.Port, UserName = "root", Password = "camera", CameraCount = 2 });
+            _store.Dispatch(new CameraConnectedAction { MacAddress = "00:1A:2B:00:00:09", CameraName = "cam09", HostName = "127.0.0.1", PortNo = (uint)unreachablePort, UserName = "root", Password = "camera", CameraCount = 3 });
+            _store.Dispatch(new CameraListUpdateAction());
+
+            var restored = StoreBuilder.Create(new DryIocContainerExtension(), FileIO.Instance, CameraProtocolFactory.Instance, _process);
+            restored.Dispatch(new MainWindowLoadedAction());
+            foreach (var c in restored.GetState().ApplicationState.CameraList.Entity)
+            {
+                restored.Dispatch(new RestoreCameraConnectAction
+                {
+                    CameraName = c.CameraName, IPv4Address = c.HostName, UserName = c.UserName, Password = c.Password, IsSSL = c.IsSsl,
+                    Port = c.PortNo, RTSPportNo = c.RTSPPortNo, IsGuest = c.IsGuest, MacAddress = c.MacAddress, CameraCount = c.CameraCount,
+                });
+            }
+
+            Eventually.Until(() => restored.GetState().ApplicationState.CameraList.Entity.All(c => c.State != CameraState.Initial)
+                                   && restored.GetState().ApplicationState.CameraList.Entity.Count == 2, "every restore result");
+            var cameras = restored.GetState().ApplicationState.CameraList.Entity;
+            Assert.Equal(new[] { (1, CameraState.Connectable), (3, CameraState.Unconnectable) }, cameras.Select(c => (c.CameraCount, c.State)));
+            new[] { "00:1A:2B:00:00:071", "00:1A:2B:00:00:082", "00:1A:2B:00:00:093" }.ToList().ForEach(CameraProtocolFactory.Instance.RemoveCameraProtocol);
+        }
+
+        [Fact]
+        public void DeleteDropsTheCameraAndItsProtocol()
+        {
+            var camera = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:0A" });
+            Connect(camera);
+
+            _store.Dispatch(new DeleteCameraButtonClickedAction { MacAddress = "00:1A:2B:00:00:0A", CameraCount = 1 });
+
+            Assert.Empty(_store.GetState().ApplicationState.CameraList.Entity);
+            Assert.False(CameraProtocolFactory.Instance.ExistsCameraProtocol("00:1A:2B:00:00:0A1"));
+        }
+
+        [Fact]
+        public void ControlRightsThatDifferAtTheCameraUpdateTheEntry()
+        {
+            var camera = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:0B", IsControlEnabled = false });
+            Connect(camera);
+
+            _store.Dispatch(new CameraControlAuthorityAction
+            {
+                UserName = "root", Password = "camera", MacAddress = "00:1A:2B:00:00:0B", CameraCount = 1, IsControlEnabled = true, IsVideoEnabled = true,
+            });
+
+            Eventually.Until(() => !_store.GetState().ApplicationState.CameraList.Entity.Single().IsControlEnabled, "the rights");
+            Assert.True(_store.GetState().ApplicationState.CameraList.Entity.Single().IsVideoEnabled);
+            CameraProtocolFactory.Instance.RemoveCameraProtocol("00:1A:2B:00:00:0B1");
+        }
+
+        [Fact]
+        public void SettingsPageOpensTheCamerasAddressOnly()
+        {
+            _store.Dispatch(new CameraConnectedAction { MacAddress = "00:1A:2B:00:00:0C", HostName = "127.0.0.1", PortNo = 8080, CameraCount = 1 });
+            _store.Dispatch(new CameraConnectedAction { MacAddress = "00:1A:2B:00:00:0D", HostName = "127.0.0.1", PortNo = 8443, IsSsl = true, CameraCount = 2 });
+
+            _store.Dispatch(new SettingPageLinkClickedAction { MacAddress = "00:1A:2B:00:00:0C" });
+            _store.Dispatch(new SettingPageLinkClickedAction { MacAddress = "00:1A:2B:00:00:0D" });
+            _store.Dispatch(new SettingPageLinkClickedAction { MacAddress = "00:1A:2B:00:00:FF" });
+
+            Assert.Equal(new[] { "http://127.0.0.1:8080", "https://127.0.0.1:8443" }, _process.Started);
+        }
+    }
+}
