@@ -4,7 +4,6 @@ using CameraDiscoveryCore;
 using CameraStandIn;
 using Prism.DryIoc;
 using Prism.Services.Dialogs;
-using Redux;
 using WebCamDriver.Actions;
 using WebCamDriver.Models;
 using WebCamDriver.Models.Middlewares;
@@ -16,45 +15,8 @@ using Xunit;
 namespace WebCamDriver.Tests
 {
     /// <summary>The camera jobs through the store as the program joins it, against the camera stand-in.</summary>
-    public sealed class CameraJobTests : IDisposable
+    public sealed class CameraJobTests : StandInTestBase
     {
-        private readonly RecordingProcess _process = new RecordingProcess();
-        private readonly IStore<State> _store;
-        private readonly System.Collections.Generic.List<IDisposable> _cameras = new System.Collections.Generic.List<IDisposable>();
-
-        public CameraJobTests()
-        {
-            _store = StoreBuilder.Create(new DryIocContainerExtension(), FileIO.Instance, CameraProtocolFactory.Instance, _process);
-        }
-
-        public void Dispose() => _cameras.ForEach(c => c.Dispose());
-
-        private CameraStandIn.CameraStandIn StartCamera(CameraOptions options)
-        {
-            var camera = new CameraStandIn.CameraStandIn(options).Start();
-            _cameras.Add(camera);
-            return camera;
-        }
-
-        private Camera Connect(CameraStandIn.CameraStandIn camera, string user = "root", string password = "camera", int count = 1, bool isGuest = false)
-        {
-            var lastMessage = _store.GetState().ApplicationState.Message.Entity;
-            _store.Dispatch(new ConnectButtonClickedAction
-            {
-                CameraName = "Stage", IPv4Address = "127.0.0.1", Port = (uint)camera.Port, RTSPportNo = 554,
-                UserName = user, Password = password, IsGuest = isGuest, CameraCount = count,
-            });
-            Eventually.Until(() => _store.GetState().ApplicationState.CameraList.Entity.Any(c => c.CameraCount == count)
-                                   || _store.GetState().ApplicationState.Message.Entity != lastMessage, "the connect result");
-            return _store.GetState().ApplicationState.CameraList.Entity.SingleOrDefault(c => c.CameraCount == count);
-        }
-
-        private string FailureOf(Func<Camera> connect)
-        {
-            Assert.Null(connect());
-            return _store.GetState().ApplicationState.Message.Entity.Sentence;
-        }
-
         [Fact]
         public void AddListsTheCameraAsItDescribesItself()
         {
@@ -92,7 +54,7 @@ namespace WebCamDriver.Tests
             dialog.RequestClose += r => result = r;
 
             dialog.OnDialogOpened(new DialogParameters());
-            Eventually.Until(() => dialog.CanReSearchClick, "the search to end");
+            Eventually.Until(() => dialog.CameraList.Any() && dialog.CanReSearchClick, "the search result");
             dialog.SelectedCamera = Assert.Single(dialog.CameraList);
             dialog.OnOkButtonClicked.Execute();
             dialog.OnDialogClosed();

@@ -52,7 +52,7 @@ namespace WebCamDriver.Tests
         }
     }
 
-    internal class RecordingProcess : IExecuteProcess
+    public class RecordingProcess : IExecuteProcess
     {
         public System.Collections.Generic.List<string> Started { get; } = new System.Collections.Generic.List<string>();
 

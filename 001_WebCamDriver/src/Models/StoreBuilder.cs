@@ -21,6 +21,7 @@ namespace WebCamDriver.Models
             var fileMiddleware = new FileMiddleware(containerRegistry, fileIO, cameraProtocolFactory);
             var cameraMiddleware = new CameraMiddleware(cameraProtocolFactory);
             var generalMiddleware = new GeneralMiddleware(executeProcess);
+            var informationMiddleware = new InformationMiddleware(cameraProtocolFactory);
 
             return new Store<State>(
                 RootReducer.Instance.ReduceState,
@@ -28,7 +29,8 @@ namespace WebCamDriver.Models
                 fileMiddleware.FileIOMiddleware,
                 cameraMiddleware.ManageConnect,
                 cameraMiddleware.ExecuteCommand,
-                generalMiddleware.OpenSettingPageLinkMiddleware);
+                generalMiddleware.OpenSettingPageLinkMiddleware,
+                informationMiddleware.ManageInformation);
         }
     }
 }

@@ -49,6 +49,7 @@ namespace WebCamDriver.Models.Reducers
                 GainUpdatedAction gainUpdatedAction => this.ReduceGain(changedCurrent, gainUpdatedAction),
                 ExposureCompensationUpdatedAction exposureCompensationUpdatedAction => this.ReduceExposureCompensation(changedCurrent, exposureCompensationUpdatedAction),
                 ClearScanMinUpdatedAction clearScanMinUpdatedAction => this.ReduceClearScanMin(changedCurrent, clearScanMinUpdatedAction),
+                ExposureInfraredModeUpdatedAction exposureInfraredModeUpdatedAction => this.ReduceExposureInfraredMode(changedCurrent, exposureInfraredModeUpdatedAction),
                 _ => changedCurrent
             };
         }
