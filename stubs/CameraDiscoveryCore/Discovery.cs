@@ -86,10 +86,14 @@ namespace CameraDiscoveryCore
             var result = next(action);
             if (action is FindCameraRequestAction)
             {
-                Task.Run(async () => store.Dispatch(new CamerasFoundAction { Cameras = await FindCameras() }));
+                _ = ReportCameras(store);
             }
             return result;
         };
+
+        /// <summary>The answer is dispatched in the requesting thread's context, as its views expect.</summary>
+        private static async Task ReportCameras(IStore<DiscoveryState> store)
+            => store.Dispatch(new CamerasFoundAction { Cameras = await FindCameras() });
 
         private static async Task<List<DiscoveredCameraInfo>> FindCameras()
         {

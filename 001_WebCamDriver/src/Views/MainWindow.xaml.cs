@@ -1,6 +1,9 @@
 #region
 
+using System.ComponentModel;
 using System.Windows;
+using System.Windows.Controls;
+using WebCamDriver.ViewModels;
 
 #endregion
 
@@ -17,6 +20,27 @@ namespace WebCamDriver.Views
         public MainWindow()
         {
             InitializeComponent();
+        }
+
+        private void WindowLoaded(object sender, RoutedEventArgs e)
+        {
+            (DataContext as MainWindowViewModel)?.OnLoaded.Execute();
+        }
+
+        private void WindowClosing(object sender, CancelEventArgs e)
+        {
+            (DataContext as MainWindowViewModel)?.OnClosing.Execute(e);
+        }
+
+        /// <summary>
+        /// Hands the chosen stream to the camera's command; choosing the current one does nothing.
+        /// </summary>
+        private void StreamSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (sender is ComboBox comboBox && comboBox.DataContext is ObservableCamera camera && comboBox.SelectedValue is int stream)
+            {
+                camera.OnComboBoxChanged.Execute(stream);
+            }
         }
     }
 }

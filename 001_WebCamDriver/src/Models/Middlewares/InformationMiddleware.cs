@@ -71,7 +71,9 @@ namespace WebCamDriver.Models.Middlewares
                 }
                 _polledCameras.Add(key, cancellation);
             }
-            Task.Run(() => PollCamera(next, store, macAddress, cameraCount, cancellation.Token));
+            // Like CameraMiddleware's requests, the polling goes on in the dispatching thread's
+            // context, so its actions reach the store where the views expect them.
+            _ = PollCamera(next, store, macAddress, cameraCount, cancellation.Token);
         }
 
         private void StopPolling(string key)
