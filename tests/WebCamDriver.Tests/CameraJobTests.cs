@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using CameraDiscoveryCore;
 using CameraStandIn;
-using Prism.DryIoc;
 using Prism.Services.Dialogs;
 using WebCamDriver.Actions;
-using WebCamDriver.Models;
 using WebCamDriver.Models.Middlewares;
 using WebCamDriver.Models.States;
 using WebCamDriver.Properties;
@@ -102,7 +100,7 @@ namespace WebCamDriver.Tests
             _store.Dispatch(new CameraConnectedAction { MacAddress = "00:1A:2B:00:00:09", CameraName = "cam09", HostName = "127.0.0.1", PortNo = (uint)unreachablePort, UserName = "root", Password = "camera", CameraCount = 3 });
             _store.Dispatch(new CameraListUpdateAction());
 
-            var restored = StoreBuilder.Create(new DryIocContainerExtension(), FileIO.Instance, CameraProtocolFactory.Instance, _process);
+            var restored = CreateStore(_process);
             restored.Dispatch(new MainWindowLoadedAction());
             foreach (var c in restored.GetState().ApplicationState.CameraList.Entity)
             {

@@ -1,9 +1,7 @@
 using System.IO;
 using System.Linq;
-using Prism.DryIoc;
 using Redux;
 using WebCamDriver.Actions;
-using WebCamDriver.Models;
 using WebCamDriver.Models.Middlewares;
 using WebCamDriver.Models.States;
 using Xunit;
@@ -12,13 +10,10 @@ namespace WebCamDriver.Tests
 {
     public class FileJobTests
     {
-        private static IStore<State> CreateStore()
-            => StoreBuilder.Create(new DryIocContainerExtension(), FileIO.Instance, CameraProtocolFactory.Instance, new RecordingProcess());
-
         [Fact]
         public void CameraListAndConfigAreSavedOnUpdateAndRestoredOnLoad()
         {
-            var store = CreateStore();
+            var store = StandInTestBase.CreateStore();
             store.Dispatch(new ApplicationConfigRestoredAction
             {
                 SupportCameraList = { { "CR-", "/rtpstream/config" }, { "VB-", "/stream/" } },
@@ -38,7 +33,7 @@ namespace WebCamDriver.Tests
             Assert.DoesNotContain("operator", saved);
             Assert.DoesNotContain("00:1A:2B:3C:4D:01", saved);
 
-            var restored = CreateStore();
+            var restored = StandInTestBase.CreateStore();
             restored.Dispatch(new MainWindowLoadedAction());
 
             var application = restored.GetState().ApplicationState;
@@ -49,6 +44,19 @@ namespace WebCamDriver.Tests
             Assert.Equal(50, application.BoundaryOfSpeedAndSlow.Entity["5994"]);
             Assert.True(CameraProtocolFactory.Instance.ExistsCameraProtocol("00:1A:2B:3C:4D:012"));
             CameraProtocolFactory.Instance.RemoveCameraProtocol("00:1A:2B:3C:4D:012");
+        }
+
+        [Fact]
+        public void ClosingTheWindowSavesTheCameraListWithoutClearingIt()
+        {
+            var store = StandInTestBase.CreateStore();
+            store.Dispatch(new CameraConnectedAction { CameraName = "Door", HostName = "127.0.0.1", MacAddress = "00:1A:2B:3C:4D:02", UserName = "u", Password = "p", CameraCount = 1 });
+
+            store.Dispatch(new MainWindowClosingAction());
+
+            var saved = File.ReadAllText(Directory.GetFiles(TestSetup.DataRoot, "*CameraList.json", SearchOption.AllDirectories).Single());
+            Assert.Contains("Door", saved);
+            Assert.Single(store.GetState().ApplicationState.CameraList.Entity);
         }
     }
 

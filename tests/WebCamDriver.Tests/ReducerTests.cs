@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Prism.DryIoc;
 using Redux;
 using WebCamDriver.Actions;
-using WebCamDriver.Models;
 using WebCamDriver.Models.Middlewares;
 using WebCamDriver.Models.States;
 using Xunit;
@@ -15,9 +13,6 @@ namespace WebCamDriver.Tests
     {
         private const string Mac = "00:1A:2B:3C:4D:10";
 
-        private static IStore<State> CreateStore()
-            => StoreBuilder.Create(new DryIocContainerExtension(), FileIO.Instance, CameraProtocolFactory.Instance, new RecordingProcess());
-
         private static void AddCamera(IStore<State> store, int count)
         {
             store.Dispatch(new CameraConnectedAction { MacAddress = Mac, HostName = "127.0.0.1", UserName = "operator", Password = "pw", PortNo = 80, CameraCount = count });
@@ -27,7 +22,7 @@ namespace WebCamDriver.Tests
         [Fact]
         public void DeletingOneOfTwoEntriesOfAMacKeepsTheSharedInformation()
         {
-            var store = CreateStore();
+            var store = StandInTestBase.CreateStore();
             AddCamera(store, 1);
             store.Dispatch(new CameraConnectedAction { MacAddress = Mac, HostName = "127.0.0.1", CameraCount = 3 });
 
@@ -47,7 +42,7 @@ namespace WebCamDriver.Tests
         [Fact]
         public void StateAndRightsConfirmationsChangeOnlyTheMatchingEntry()
         {
-            var store = CreateStore();
+            var store = StandInTestBase.CreateStore();
             AddCamera(store, 1);
             store.Dispatch(new CameraConnectedAction { MacAddress = Mac, HostName = "127.0.0.1", UserName = "viewer", Password = "pw", PortNo = 80, CameraCount = 2 });
 
@@ -66,7 +61,7 @@ namespace WebCamDriver.Tests
         [Fact]
         public void InformationActionsLeaveTheApplicationStateAlone()
         {
-            var store = CreateStore();
+            var store = StandInTestBase.CreateStore();
             AddCamera(store, 1);
             var application = store.GetState().ApplicationState;
 
@@ -84,7 +79,7 @@ namespace WebCamDriver.Tests
         [Fact]
         public void PanTiltZoomLimitsKeepTheValueTheCameraReported()
         {
-            var store = CreateStore();
+            var store = StandInTestBase.CreateStore();
             AddCamera(store, 1);
 
             store.Dispatch(new AbstractItemsUpdatedAction
@@ -103,7 +98,7 @@ namespace WebCamDriver.Tests
         [Fact]
         public void LeavingStandbyOrFailingToFetchResetsTheInformation()
         {
-            var store = CreateStore();
+            var store = StandInTestBase.CreateStore();
             AddCamera(store, 1);
             store.Dispatch(new IrisUpdatedAction { MacAddress = Mac, IrisValue = 40, IrisValueList = new List<int> { 10, 40 } });
 

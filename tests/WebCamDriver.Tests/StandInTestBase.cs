@@ -20,8 +20,12 @@ namespace WebCamDriver.Tests
 
         protected StandInTestBase()
         {
-            _store = StoreBuilder.Create(new DryIocContainerExtension(), FileIO.Instance, CameraProtocolFactory.Instance, _process);
+            _store = CreateStore(_process);
         }
+
+        /// <summary>The store as App.RegisterTypes makes it, with a process starter that only records.</summary>
+        internal static IStore<State> CreateStore(IExecuteProcess process = null)
+            => StoreBuilder.Create(new DryIocContainerExtension(), FileIO.Instance, CameraProtocolFactory.Instance, process ?? new RecordingProcess());
 
         public void Dispose() => _cameras.ForEach(c => c.Dispose());
 
