@@ -32,12 +32,7 @@ namespace CameraControl
         private fixed int _values[ControlCount];
         private fixed int _isAuto[ControlCount];
         private fixed byte _enabled[ControlCount];
-        private int _driverNumber;
         private int _streamStatus;
-        private int _width;
-        private int _height;
-        private int _fps;
-        private int _lastErrorCode;
 
         public static CamFuncClass* Create()
         {
@@ -76,13 +71,12 @@ namespace CameraControl
             return true;
         }
 
-        public void InitializeDriver(int number) => _driverNumber = number;
+        public void InitializeDriver(int number)
+        {
+        }
 
         public void InitializeStreaming(int width, int height, int fps)
         {
-            _width = width;
-            _height = height;
-            _fps = fps;
         }
 
         public void StartStream(char* url, char* appName, char* user, char* password) => _streamStatus = 0;
@@ -91,7 +85,9 @@ namespace CameraControl
 
         public int GetStreamStatus() => _streamStatus;
 
-        public void WriteErrorImage(char* appName, int errorCode, char* title, char* detail) => _lastErrorCode = errorCode;
+        public void WriteErrorImage(char* appName, int errorCode, char* title, char* detail)
+        {
+        }
 
         public void InitializeCameraCtrl(ENUM_CAMERACONTROL control, bool enabled) => _enabled[(int)control] = enabled ? (byte)1 : (byte)0;
 

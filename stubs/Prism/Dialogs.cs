@@ -12,14 +12,11 @@ namespace Prism.Services.Dialogs
 {
     public enum ButtonResult
     {
-        Abort = 3,
-        Cancel = 2,
-        Ignore = 5,
-        No = 7,
         None = 0,
         OK = 1,
-        Retry = 4,
-        Yes = 6
+        Cancel = 2,
+        Yes = 6,
+        No = 7
     }
 
     public interface IDialogParameters
@@ -53,10 +50,6 @@ namespace Prism.Services.Dialogs
 
     public class DialogResult : IDialogResult
     {
-        public DialogResult()
-        {
-        }
-
         public DialogResult(ButtonResult result)
         {
             Result = result;

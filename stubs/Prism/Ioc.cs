@@ -12,7 +12,7 @@ namespace DryIoc
     {
         void RegisterInstance(Type serviceType, object instance);
 
-        void Register(Type serviceType, Type implementationType, bool isSingleton);
+        void RegisterSingleton(Type serviceType, Type implementationType);
 
         object Resolve(Type serviceType);
     }
@@ -30,15 +30,10 @@ namespace DryIoc
             }
         }
 
-        public void Register(Type serviceType, Type implementationType, bool isSingleton)
+        public void RegisterSingleton(Type serviceType, Type implementationType)
         {
             lock (_syncRoot)
             {
-                if (!isSingleton)
-                {
-                    _factories[serviceType] = () => Create(implementationType);
-                    return;
-                }
                 var single = new Lazy<object>(() => Create(implementationType));
                 _factories[serviceType] = () => single.Value;
             }
@@ -86,12 +81,6 @@ namespace Prism.Ioc
         IContainerRegistry RegisterInstance(Type type, object instance);
 
         IContainerRegistry RegisterSingleton(Type from, Type to);
-
-        IContainerRegistry Register(Type from, Type to);
-    }
-
-    public interface IContainerExtension : IContainerProvider, IContainerRegistry
-    {
     }
 
     public static class ContainerExtensions
@@ -104,14 +93,11 @@ namespace Prism.Ioc
         public static IContainerRegistry RegisterSingleton<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom
             => registry.RegisterSingleton(typeof(TFrom), typeof(TTo));
 
-        public static IContainerRegistry Register<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom
-            => registry.Register(typeof(TFrom), typeof(TTo));
-
         /// <summary>Registers a dialog view under its type name, with the view model it shows.</summary>
-        public static void RegisterDialog<TView, TViewModel>(this IContainerRegistry registry, string name = null)
+        public static void RegisterDialog<TView, TViewModel>(this IContainerRegistry registry)
             where TViewModel : IDialogAware
         {
-            DialogRegistry.Add(name ?? typeof(TView).Name, typeof(TView), typeof(TViewModel));
+            DialogRegistry.Add(typeof(TView).Name, typeof(TView), typeof(TViewModel));
         }
 
         public static global::DryIoc.IContainer GetContainer(this IContainerRegistry registry)
@@ -123,13 +109,12 @@ namespace Prism.DryIoc
 {
     using Prism.Ioc;
 
-    public class DryIocContainerExtension : IContainerExtension
+    public class DryIocContainerExtension : IContainerProvider, IContainerRegistry
     {
         public DryIocContainerExtension()
         {
             Instance.RegisterInstance(typeof(IContainerProvider), this);
             Instance.RegisterInstance(typeof(IContainerRegistry), this);
-            Instance.RegisterInstance(typeof(IContainerExtension), this);
             Instance.RegisterInstance(typeof(global::DryIoc.IContainer), Instance);
         }
 
@@ -145,13 +130,7 @@ namespace Prism.DryIoc
 
         public IContainerRegistry RegisterSingleton(Type from, Type to)
         {
-            Instance.Register(from, to, true);
-            return this;
-        }
-
-        public IContainerRegistry Register(Type from, Type to)
-        {
-            Instance.Register(from, to, false);
+            Instance.RegisterSingleton(from, to);
             return this;
         }
     }
