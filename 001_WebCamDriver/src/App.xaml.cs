@@ -63,9 +63,13 @@ namespace WebCamDriver
         /// </summary>
         private Mutex mutex = new Mutex(false, "0FEDD83F-608E-449D-A04F-CF1D7C9F070C");
 
+        /// <summary>
+        /// A second instance, whose Startup handler has already called Shutdown, gets no shell, so
+        /// no main window is closed and nothing is saved over the running instance's files.
+        /// </summary>
         protected override Window CreateShell()
         {
-            return Container.Resolve<MainWindow>();
+            return mutex == null ? null : Container.Resolve<MainWindow>();
         }
 
         protected override void RegisterTypes(IContainerRegistry containerRegistry)

@@ -121,7 +121,8 @@ namespace CameraDiscoveryCore
                     {
                         Ipv4Address = separator < 0 ? hostAndPort : hostAndPort.Substring(0, separator),
                         MacAddress = mac,
-                        ModelName = model,
+                        // The model as the program's protocol reads it, without the vendor prefix.
+                        ModelName = model.Replace("Selnevel ", string.Empty),
                     };
                 }
             }

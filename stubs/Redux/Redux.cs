@@ -66,11 +66,13 @@ namespace Redux
             }
         }
 
+        /// <summary>A new observer is given the current state first, then each later one.</summary>
         public IDisposable Subscribe(IObserver<TState> observer)
         {
             lock (_syncRoot)
             {
                 _observers.Add(observer);
+                observer.OnNext(_lastState);
             }
             return new Unsubscriber(() =>
             {

@@ -44,7 +44,7 @@ namespace WebCamDriver.Tests
         [Fact]
         public void SearchListsTheSupportedCameraAndReturnsItsAddress()
         {
-            var supported = StartCamera(new CameraOptions { MacAddress = "00-1a-2b-00-00-03", Model = "CR-N300" });
+            var supported = StartCamera(new CameraOptions { MacAddress = "00-1a-2b-00-00-03", Model = "Selnevel CR-N300" });
             var other = StartCamera(new CameraOptions { MacAddress = "00-1a-2b-00-00-04", Model = "XX-100" });
             Environment.SetEnvironmentVariable(DiscoveryStoreFactory.HostsVariable, $"127.0.0.1:{supported.Port},127.0.0.1:{other.Port}");
             var dialog = new FindCameraDialogViewModel(DiscoveryStoreFactory.Create(), _store);
@@ -100,16 +100,7 @@ namespace WebCamDriver.Tests
             _store.Dispatch(new CameraConnectedAction { MacAddress = "00:1A:2B:00:00:09", CameraName = "cam09", HostName = "127.0.0.1", PortNo = (uint)unreachablePort, UserName = "root", Password = "camera", CameraCount = 3 });
             _store.Dispatch(new CameraListUpdateAction());
 
-            var restored = CreateStore(_process);
-            restored.Dispatch(new MainWindowLoadedAction());
-            foreach (var c in restored.GetState().ApplicationState.CameraList.Entity)
-            {
-                restored.Dispatch(new RestoreCameraConnectAction
-                {
-                    CameraName = c.CameraName, IPv4Address = c.HostName, UserName = c.UserName, Password = c.Password, IsSSL = c.IsSsl,
-                    Port = c.PortNo, RTSPportNo = c.RTSPPortNo, IsGuest = c.IsGuest, MacAddress = c.MacAddress, CameraCount = c.CameraCount,
-                });
-            }
+            var restored = RestoreSavedCameras();
 
             Eventually.Until(() => restored.GetState().ApplicationState.CameraList.Entity.All(c => c.State != CameraState.Initial)
                                    && restored.GetState().ApplicationState.CameraList.Entity.Count == 2, "every restore result");

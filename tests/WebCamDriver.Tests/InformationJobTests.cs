@@ -14,8 +14,8 @@ namespace WebCamDriver.Tests
     /// <summary>Information polling through the store as the program joins it, against the camera stand-in.</summary>
     public sealed class InformationJobTests : StandInTestBase
     {
-        private CameraInformation Information(string mac)
-            => _store.GetState().InformationState.CameraInformationTable.TryGetValue(mac, out var information) ? information : null;
+        private CameraInformation Information(string mac, Redux.IStore<State> store = null)
+            => (store ?? _store).GetState().InformationState.CameraInformationTable.TryGetValue(mac, out var information) ? information : null;
 
         /// <summary>Connects the camera and asks for its information, as the main window and ObservableCamera do.</summary>
         private CameraStandIn.CameraStandIn StartPolledCamera(string mac, Action<CameraStandIn.CameraStandIn> prepare = null)
@@ -29,8 +29,10 @@ namespace WebCamDriver.Tests
             return camera;
         }
 
-        private void Delete(string mac)
-            => _store.Dispatch(new DeleteCameraButtonClickedAction { MacAddress = mac, CameraCount = 1 });
+        private void Delete(string mac, Redux.IStore<State> store = null)
+            => (store ?? _store).Dispatch(new DeleteCameraButtonClickedAction { MacAddress = mac, CameraCount = 1 });
+
+        private static CameraState StateOf(Redux.IStore<State> store) => store.GetState().ApplicationState.CameraList.Entity.Single().State;
 
         [Fact]
         public void PollingKeepsTheCamerasInformationAndItsChanges()
@@ -119,6 +121,41 @@ namespace WebCamDriver.Tests
             Eventually.Until(() => _store.GetState().ApplicationState.CameraList.Entity.Single().State == CameraState.Connectable, "Connectable");
             Eventually.Until(() => Information(mac).StreamList.Entity.Stream.Count == 2, "the information again");
             Delete(mac);
+        }
+
+        [Fact]
+        public void ACameraInStandbyIsListedAsStandbyUntilItIsIdle()
+        {
+            const string mac = "00:1A:2B:00:01:05";
+            var camera = StartCamera(new CameraOptions { MacAddress = mac });
+            camera.Set("f.standby", "standby");
+            Connect(camera);
+            _store.Dispatch(new CameraAddedAction { MacAddress = mac, CameraName = "Stage" });
+            _store.Dispatch(new FetchInformationAsyncAction { MacAddress = mac, CameraCount = 1 });
+
+            Eventually.Until(() => StateOf(_store) == CameraState.Standby, "Standby");
+
+            camera.Set("f.standby", "idle");
+            Eventually.Until(() => StateOf(_store) == CameraState.Connectable, "Connectable");
+            Eventually.Until(() => Information(mac).StreamList.Entity.Stream.Count == 2, "the information");
+            Delete(mac);
+        }
+
+        [Fact]
+        public void ASavedCameraThatIsOffAtStartIsPolledOnceItAnswers()
+        {
+            const string mac = "00:1A:2B:00:01:06";
+            var port = CameraStandIn.CameraStandIn.FreePort();
+            _store.Dispatch(new CameraConnectedAction { MacAddress = mac, CameraName = "Late", HostName = "127.0.0.1", PortNo = (uint)port, UserName = "root", Password = "camera", CameraCount = 1 });
+            _store.Dispatch(new CameraListUpdateAction());
+
+            var restored = RestoreSavedCameras();
+            Eventually.Until(() => StateOf(restored) == CameraState.Unconnectable, "Unconnectable");
+
+            StartCamera(new CameraOptions { MacAddress = mac }, port);
+            Eventually.Until(() => StateOf(restored) == CameraState.Connectable, "Connectable");
+            Eventually.Until(() => Information(mac, restored).StreamList.Entity.Stream.Count == 2, "the information");
+            Delete(mac, restored);
         }
     }
 }

@@ -50,6 +50,24 @@ namespace WebCamDriver.Tests
             return _store.GetState().ApplicationState.CameraList.Entity.SingleOrDefault(c => c.CameraCount == count);
         }
 
+        /// <summary>A new store that loads the saved files and reconnects their cameras, as the main window does at start.</summary>
+        protected IStore<State> RestoreSavedCameras()
+        {
+            var restored = CreateStore(_process);
+            restored.Dispatch(new MainWindowLoadedAction());
+            var cameras = restored.GetState().ApplicationState.CameraList.Entity;
+            restored.Dispatch(new CameraListRestoredAction { RestoredVideo = cameras.Select(c => new RestoredVideo { MacAddress = c.MacAddress, CameraName = c.CameraName }).ToList() });
+            foreach (var c in cameras)
+            {
+                restored.Dispatch(new RestoreCameraConnectAction
+                {
+                    CameraName = c.CameraName, IPv4Address = c.HostName, UserName = c.UserName, Password = c.Password, IsSSL = c.IsSsl,
+                    Port = c.PortNo, RTSPportNo = c.RTSPPortNo, IsGuest = c.IsGuest, MacAddress = c.MacAddress, CameraCount = c.CameraCount,
+                });
+            }
+            return restored;
+        }
+
         protected string FailureOf(Func<Camera> connect)
         {
             Xunit.Assert.Null(connect());

@@ -32,7 +32,8 @@ namespace WebCamDriver.Models.Middlewares
         }
 
         /// <summary>
-        /// Starts or stops a camera's polling; both actions are forwarded as they are.
+        /// Starts or stops a camera's polling; a saved camera that could not be reached at restore
+        /// has its state watched until it answers, then is polled. Each action is forwarded as it is.
         /// </summary>
         public Func<Dispatcher, Dispatcher> ManageInformation(IStore<State> store)
         {
@@ -44,6 +45,9 @@ namespace WebCamDriver.Models.Middlewares
                     {
                         case FetchInformationAsyncAction fetchInformationAsyncAction:
                             StartPolling(next, store, fetchInformationAsyncAction.MacAddress, fetchInformationAsyncAction.CameraCount);
+                            break;
+                        case CameraStateConfirmedProtocolAction restoreResult when restoreResult.State == CameraState.Unconnectable:
+                            StartPolling(next, store, restoreResult.MacAddress, restoreResult.CameraCount, true);
                             break;
                         case IStopInformationRequestAction stopInformationRequestAction:
                             StopPolling($"{stopInformationRequestAction.MacAddress}{stopInformationRequestAction.CameraCount}");
@@ -57,9 +61,9 @@ namespace WebCamDriver.Models.Middlewares
         }
 
         /// <summary>
-        /// A camera that is already polled keeps its one polling task.
+        /// A camera that is already polled or watched keeps its one task.
         /// </summary>
-        private void StartPolling(Dispatcher next, IStore<State> store, string macAddress, int cameraCount)
+        private void StartPolling(Dispatcher next, IStore<State> store, string macAddress, int cameraCount, bool isWatchedFirst = false)
         {
             var key = $"{macAddress}{cameraCount}";
             var cancellation = new CancellationTokenSource();
@@ -73,7 +77,7 @@ namespace WebCamDriver.Models.Middlewares
             }
             // Like CameraMiddleware's requests, the polling goes on in the dispatching thread's
             // context, so its actions reach the store where the views expect them.
-            _ = PollCamera(next, store, macAddress, cameraCount, cancellation.Token);
+            _ = PollCamera(next, store, macAddress, cameraCount, isWatchedFirst, cancellation.Token);
         }
 
         private void StopPolling(string key)
@@ -91,13 +95,18 @@ namespace WebCamDriver.Models.Middlewares
         /// <summary>
         /// Polls until the camera fails to answer, then watches its state until it is Connectable
         /// again and polls anew, until the camera is stopped. The protocol is looked up each time,
-        /// so an edited camera is polled through its new protocol.
+        /// so an edited camera is polled through its new protocol. A camera that is watched first
+        /// is polled once it is Connectable.
         /// </summary>
-        private async Task PollCamera(Dispatcher next, IStore<State> store, string macAddress, int cameraCount, CancellationToken token)
+        private async Task PollCamera(Dispatcher next, IStore<State> store, string macAddress, int cameraCount, bool isWatchedFirst, CancellationToken token)
         {
             var key = $"{macAddress}{cameraCount}";
             try
             {
+                if (isWatchedFirst)
+                {
+                    await WatchUntilConnectable(next, macAddress, cameraCount, token);
+                }
                 while (!token.IsCancellationRequested)
                 {
                     var protocol = _cameraProtocolFactory.GetCameraProtocol(key);

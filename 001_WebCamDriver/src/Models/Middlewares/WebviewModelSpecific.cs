@@ -112,18 +112,17 @@ namespace WebCamDriver.Models.Middlewares
                                 {
                                     if (reader.TryGetDecimal(out decimal value))
                                     {
-                                        if (int.TryParse(value.ToString(), out int intVal))
+                                        // The F-number is read as the number it is, 1.8 as 1.8;
+                                        // the ND value only as a whole number.
+                                        if (property == "fno")
                                         {
-                                            if (property == "fno")
-                                            {
-                                                fnoNdCombination.Fno = intVal;
-                                                fnoRead = true;
-                                            }
-                                            else if (property == "nd")
-                                            {
-                                                fnoNdCombination.Nd = intVal;
-                                                ndRead = true;
-                                            }
+                                            fnoNdCombination.Fno = (double)value;
+                                            fnoRead = true;
+                                        }
+                                        else if (property == "nd" && int.TryParse(value.ToString(), out int intVal))
+                                        {
+                                            fnoNdCombination.Nd = intVal;
+                                            ndRead = true;
                                         }
                                     }
                                 }
