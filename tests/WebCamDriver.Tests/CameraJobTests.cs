@@ -110,6 +110,30 @@ namespace WebCamDriver.Tests
         }
 
         [Fact]
+        public void RestoreResultIsDroppedWhenTheCameraWasEditedMeanwhile()
+        {
+            var camera = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:0E" });
+            _store.Dispatch(new ApplicationConfigRestoredAction { SupportCameraList = { { "CR-", "/rtpstream/config" } } });
+            _store.Dispatch(new CameraConnectedAction { MacAddress = "00:1A:2B:00:00:0E", CameraName = "cam0E", HostName = "127.0.0.1", PortNo = (uint)camera.Port, UserName = "root", Password = "camera", CameraCount = 1 });
+            _store.Dispatch(new CameraListUpdateAction());
+            var restored = RestoreSavedCameras();
+            var loaded = CameraProtocolFactory.Instance.GetCameraProtocol("00:1A:2B:00:00:0E1");
+
+            // The edit lands while the restore still waits for the camera.
+            restored.Dispatch(new EditedCameraInfomationAction
+            {
+                CameraName = "Edited", HostName = "127.0.0.1", PortNo = (uint)camera.Port, UserName = "root", Password = "camera", IsGuest = true,
+                MacAddress = "00:1A:2B:00:00:0E", EditedMacAddress = "00:1A:2B:00:00:0E", CameraCount = 1,
+            });
+            Eventually.Until(() => CameraProtocolFactory.Instance.GetCameraProtocol("00:1A:2B:00:00:0E1") != loaded, "the restore's connection");
+            System.Threading.Thread.Sleep(300);
+
+            var edited = restored.GetState().ApplicationState.CameraList.Entity.Single();
+            Assert.Equal(("Edited", true), (edited.CameraName, edited.IsGuest));
+            CameraProtocolFactory.Instance.RemoveCameraProtocol("00:1A:2B:00:00:0E1");
+        }
+
+        [Fact]
         public void DeleteDropsTheCameraAndItsProtocol()
         {
             var camera = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:0A" });
@@ -127,13 +151,21 @@ namespace WebCamDriver.Tests
             var camera = StartCamera(new CameraOptions { MacAddress = "00:1A:2B:00:00:0B", IsControlEnabled = false });
             Connect(camera);
 
-            _store.Dispatch(new CameraControlAuthorityAction
+            // Two checks overlap, the first as a guest and the second as the user.
+            foreach (var isGuest in new[] { true, false })
             {
-                UserName = "root", Password = "camera", MacAddress = "00:1A:2B:00:00:0B", CameraCount = 1, IsControlEnabled = true, IsVideoEnabled = true,
-            });
+                _store.Dispatch(new CameraControlAuthorityAction
+                {
+                    UserName = "root", Password = "camera", IsGuest = isGuest, MacAddress = "00:1A:2B:00:00:0B", CameraCount = 1, IsControlEnabled = true, IsVideoEnabled = true,
+                });
+            }
 
-            Eventually.Until(() => !_store.GetState().ApplicationState.CameraList.Entity.Single().IsControlEnabled, "the rights");
-            Assert.True(_store.GetState().ApplicationState.CameraList.Entity.Single().IsVideoEnabled);
+            // They are answered one after the other, and the protocol keeps its own guest setting.
+            Eventually.Until(() => !_store.GetState().ApplicationState.CameraList.Entity.Single().IsControlEnabled
+                                   && _store.GetState().ApplicationState.CameraList.Entity.Single().IsVideoEnabled, "the rights");
+            System.Threading.Thread.Sleep(300);
+            var entry = _store.GetState().ApplicationState.CameraList.Entity.Single();
+            Assert.Equal((false, true, false), (entry.IsControlEnabled, entry.IsVideoEnabled, CameraProtocolFactory.Instance.GetCameraProtocol("00:1A:2B:00:00:0B1").IsGuest));
             CameraProtocolFactory.Instance.RemoveCameraProtocol("00:1A:2B:00:00:0B1");
         }
 

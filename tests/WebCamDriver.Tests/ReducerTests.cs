@@ -85,14 +85,28 @@ namespace WebCamDriver.Tests
             store.Dispatch(new AbstractItemsUpdatedAction
             {
                 MacAddress = Mac,
-                Items = new Dictionary<AbstractItem, string> { { AbstractItem.ZoomKey, "9000" }, { AbstractItem.MinimumPanKey, "-17000" } },
+                Items = new Dictionary<AbstractItem, string> { { AbstractItem.ZoomKey, "9000" }, { AbstractItem.MinimumPanKey, "-17000" }, { AbstractItem.PanKey, "-18000" } },
             });
             var information = store.GetState().InformationState.CameraInformationTable[Mac];
             Assert.Equal(7000, information.Zoom.Entity.Value);
-            Assert.Equal((-17000, 18000), (information.Pan.Entity.Min, information.Pan.Entity.Max));
+            Assert.Equal((-17000, 18000, -17000), (information.Pan.Entity.Min, information.Pan.Entity.Max, information.Pan.Entity.Value));
+
+            // Moving the other bound keeps a clamped value within both bounds.
+            store.Dispatch(new AbstractItemsUpdatedAction
+            {
+                MacAddress = Mac,
+                Items = new Dictionary<AbstractItem, string> { { AbstractItem.MinimumZoomKey, "500" }, { AbstractItem.MaximumPanKey, "17000" } },
+            });
+            Assert.Equal((7000, -17000), (information.Zoom.Entity.Value, information.Pan.Entity.Value));
 
             store.Dispatch(new AbstractItemsUpdatedAction { MacAddress = Mac, Items = new Dictionary<AbstractItem, string> { { AbstractItem.MaximumZoomKey, "12000" } } });
             Assert.Equal(9000, store.GetState().InformationState.CameraInformationTable[Mac].Zoom.Entity.Value);
+            store.Dispatch(new AbstractItemsUpdatedAction { MacAddress = Mac, Items = new Dictionary<AbstractItem, string> { { AbstractItem.MaximumZoomKey, "8000" } } });
+            Assert.Equal(8000, store.GetState().InformationState.CameraInformationTable[Mac].Zoom.Entity.Value);
+
+            // Items that arrive for a camera no longer in the table are dropped.
+            store.Dispatch(new AbstractItemsUpdatedAction { MacAddress = "00:1A:2B:3C:4D:FF", Items = new Dictionary<AbstractItem, string> { { AbstractItem.PanKey, "100" } } });
+            Assert.False(store.GetState().InformationState.CameraInformationTable.ContainsKey("00:1A:2B:3C:4D:FF"));
         }
 
         [Fact]

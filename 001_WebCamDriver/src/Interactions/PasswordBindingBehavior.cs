@@ -35,7 +35,7 @@ namespace WebCamDriver.Interactions
             // binding cannot reset the caret mid-edit.
             if (!associatedPasswordBox.IsFocused)
             {
-                associatedPasswordBox.Password = e.NewValue.ToString();
+                associatedPasswordBox.Password = e.NewValue?.ToString() ?? string.Empty;
             }
         }
 

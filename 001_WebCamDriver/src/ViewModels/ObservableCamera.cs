@@ -594,9 +594,9 @@ namespace WebCamDriver.ViewModels
             }
             StreamComboBoxList = dic;
 
-            // The fallback takes the lowest stream number. The dictionary must hold at least one
-            // entry here, since Min throws on an empty sequence.
-            if (null != StreamComboBoxList && !StreamComboBoxList.Any(l => l.Key == ComboBoxValue))
+            // The fallback takes the lowest stream number. With no decodable stream the selection
+            // is kept, as there is none to move it to.
+            if (null != StreamComboBoxList && StreamComboBoxList.Any() && !StreamComboBoxList.Any(l => l.Key == ComboBoxValue))
             {
                 ComboBoxValue = StreamComboBoxList.Keys.Min();
                 retVal = true;

@@ -4,6 +4,7 @@ using Redux;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using WebCamDriver.Actions;
 using WebCamDriver.Models.States;
 
@@ -20,6 +21,8 @@ namespace WebCamDriver.Models.Middlewares
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         private readonly ICameraProtocolFactory _cameraProtocolFactory;
+        /// <summary>Lets one rights check at a time lend its credentials to a protocol.</summary>
+        private readonly SemaphoreSlim _camConSemaphore = new SemaphoreSlim(1, 1);
 
         public CameraMiddleware(ICameraProtocolFactory cameraProtocolFactory)
         {
@@ -69,7 +72,7 @@ namespace WebCamDriver.Models.Middlewares
                             return action;
                         case RestoreCameraConnectAction restoreCameraConnectAction:
                             TryConnectInitialCamera(
-                                next,
+                                store,
                                 restoreCameraConnectAction.CameraName,
                                 restoreCameraConnectAction.IPv4Address,
                                 restoreCameraConnectAction.UserName,
@@ -80,8 +83,7 @@ namespace WebCamDriver.Models.Middlewares
                                 restoreCameraConnectAction.IsGuest,
                                 restoreCameraConnectAction.MacAddress,
                                 restoreCameraConnectAction.CameraCount,
-                                store.GetState().ApplicationState.SupportCameraList.Entity,
-                                store.GetState().ApplicationState);
+                                store.GetState().ApplicationState.SupportCameraList.Entity);
                             return action;
                         case CameraControlAuthorityAction camConAction:
                             TryConnectCamConAction(
@@ -348,12 +350,13 @@ namespace WebCamDriver.Models.Middlewares
         }
 
         /// <summary>
-        /// The state passed in was captured when dispatch happened. The result is dispatched only
-        /// if the saved entry still matches the settings tried, so a reply that arrives after the
-        /// user has edited or deleted the camera is dropped.
+        /// The result is dispatched only if the saved entry, as the store holds it when the reply
+        /// arrives, still matches the settings tried, so a reply that arrives after the user has
+        /// edited or deleted the camera is dropped. It is dispatched through the store, so that a
+        /// delete also closes the camera's protocol here.
         /// </summary>
         private async void TryConnectInitialCamera(
-            Dispatcher next,
+            IStore<State> store,
             string name,
             string host,
             string user,
@@ -364,15 +367,14 @@ namespace WebCamDriver.Models.Middlewares
             bool isGuest,
             string macAddress,
             int cameraCount,
-            Dictionary<string, string> supportCameraList,
-            ApplicationState applicationState)
+            Dictionary<string, string> supportCameraList)
         {
             var connectResult = await _cameraProtocolFactory.CreateCameraProtocol(host, user, pass, isSsl, port, isGuest, cameraCount);
 
             // SingleOrDefault throws if two saved entries share the same MAC and count.
-            var camera = applicationState.CameraList.Entity.SingleOrDefault(c => c.MacAddress == macAddress && c.CameraCount == cameraCount);
+            var camera = store.GetState().ApplicationState.CameraList.Entity.SingleOrDefault(c => c.MacAddress == macAddress && c.CameraCount == cameraCount);
             if (camera != null && camera.HostName == host && camera.UserName == user && camera.Password == pass && camera.IsSsl == isSsl && camera.PortNo == port && camera.IsGuest == isGuest)
-                next(CreateConnectedResultActionByInitialCamera(name, host, user, pass, isGuest, rtspPort, macAddress, cameraCount, isSsl, port, connectResult.IsSuccess, connectResult.Protocol, connectResult.ConnectError, supportCameraList));
+                store.Dispatch(CreateConnectedResultActionByInitialCamera(name, host, user, pass, isGuest, rtspPort, macAddress, cameraCount, isSsl, port, connectResult.IsSuccess, connectResult.Protocol, connectResult.ConnectError, supportCameraList));
         }
 
         /// <summary>
@@ -488,7 +490,8 @@ namespace WebCamDriver.Models.Middlewares
         #region TryConnectCamConAction
         /// <summary>
         /// Checks control and video permissions using the given credentials, then puts back the
-        /// protocol's own credentials.
+        /// protocol's own credentials, also when the check throws. Checks run one at a time, so
+        /// none of them takes another's credentials for the protocol's own.
         /// </summary>
         private async void TryConnectCamConAction(
             Dispatcher next,
@@ -501,6 +504,7 @@ namespace WebCamDriver.Models.Middlewares
             bool isVideoEnabled)
         {
             var protocol = _cameraProtocolFactory.GetCameraProtocol($"{macAddress}{cameracount}");
+            await _camConSemaphore.WaitAsync();
             var tempUserName = protocol.UserName;
             var tempPassword = protocol.PassWord;
             var tempIsGuest = protocol.IsGuest;
@@ -508,12 +512,20 @@ namespace WebCamDriver.Models.Middlewares
             protocol.PassWord = password;
             protocol.IsGuest = isGuest;
 
-            // While this awaits, other commands on the same protocol run with the temporary
-            // credentials.
-            var confirmedResult = await protocol.GetCameraState();
-            protocol.UserName = tempUserName;
-            protocol.PassWord = tempPassword;
-            protocol.IsGuest = tempIsGuest;
+            GetCameraStateResult confirmedResult;
+            try
+            {
+                // While this awaits, other commands on the same protocol run with the temporary
+                // credentials.
+                confirmedResult = await protocol.GetCameraState();
+            }
+            finally
+            {
+                protocol.UserName = tempUserName;
+                protocol.PassWord = tempPassword;
+                protocol.IsGuest = tempIsGuest;
+                _camConSemaphore.Release();
+            }
             // A confirmation is dispatched only when the camera's permissions differ from the ones
             // the action reported.
             if (!(isControlEnabled == confirmedResult.IsControlEnabled && isVideoEnabled == confirmedResult.IsVideoEnabled))

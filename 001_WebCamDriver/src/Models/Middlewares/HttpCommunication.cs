@@ -247,8 +247,10 @@ namespace WebCamDriver.Models.Middlewares
                     using (var stream = await _response.ReadAsStreamAsync())
                     {
                         // Freeze makes the image usable from threads other than the one that
-                        // created it, as the await may resume on another thread.
+                        // created it, as the await may resume on another thread. OnLoad decodes
+                        // the stream in EndInit, before it is disposed.
                         image.BeginInit();
+                        image.CacheOption = BitmapCacheOption.OnLoad;
                         image.StreamSource = stream;
                         image.EndInit();
                         image.Freeze();

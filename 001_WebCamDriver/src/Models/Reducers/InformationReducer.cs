@@ -76,6 +76,10 @@ namespace WebCamDriver.Models.Reducers
                 info.ExposureCompensation = info.ExposureCompensation.Unchanged();
                 info.ClearScanMin = info.ClearScanMin.Unchanged();
                 info.InfraredMode = info.InfraredMode.Unchanged();
+                foreach (var raw in info.RawValues.Where(r => r.Value.IsChanged).ToList())
+                {
+                    info.RawValues[raw.Key] = raw.Value.Unchanged();
+                }
             }
 
             return current;
@@ -389,10 +393,13 @@ namespace WebCamDriver.Models.Reducers
 
         private InformationState ApplyAbstractItemsUpdatedAction(InformationState current, AbstractItemsUpdatedAction action)
         {
-            // The camera must already be in the table, because this lookup has no ContainsKey
-            // guard. Each item value must be an integer string, since int.Parse throws on anything
-            // else.
-            CameraInformation info = current.CameraInformationTable[action.MacAddress];
+            // Items for a camera that is not in the table (removed meanwhile) are ignored, as in the
+            // other handlers. Each item value must be an integer string, since int.Parse throws on
+            // anything else.
+            if (!current.CameraInformationTable.TryGetValue(action.MacAddress, out CameraInformation info))
+            {
+                return current;
+            }
             foreach (KeyValuePair<AbstractItem, string> item in action.Items)
             {
                 // Each key updates one part (Min, Max or Value) of the Pan, Tilt or Zoom range and
@@ -505,12 +512,10 @@ namespace WebCamDriver.Models.Reducers
             {
                 CameraInformation state = current.CameraInformationTable[action.MacAddress];
 
-                // RawValues entries are not reset to Unchanged by ChangeStateToUnchanged, so a
-                // ChangeType set here persists.
                 foreach (KeyValuePair<string, string> item in action.Items)
                 {
                     // Raw readings are upserted by key. Keys missing from this fetch keep their
-                    // earlier value, along with whatever ChangeType they already had.
+                    // earlier value, marked Unchanged.
                     state.RawValues[item.Key] = new DetectChanged<string>
                     {
                         Entity = item.Value,

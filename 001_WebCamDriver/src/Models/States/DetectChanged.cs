@@ -56,8 +56,9 @@ namespace WebCamDriver.Models.States
         }
         /// <summary>ハッシュコード</summary>
         /// <returns>判定結果</returns>
-        public override int GetHashCode() => Entity != null ? this.Entity.GetHashCode() +
-                    this.IsChanged.GetHashCode()
-                    : base.GetHashCode() ;
+        /// <remarks>Built from the same parts as Equals: a list by its elements, no entity as 0.</remarks>
+        public override int GetHashCode() => (this.Entity is IEnumerable<object> items
+                    ? items.Aggregate(17, (hash, item) => hash * 31 + (item?.GetHashCode() ?? 0))
+                    : this.Entity?.GetHashCode() ?? 0) + this.IsChanged.GetHashCode();
     }
 }

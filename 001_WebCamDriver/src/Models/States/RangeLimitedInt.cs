@@ -16,12 +16,8 @@ namespace WebCamDriver.Models.States
             set
             {
                 _maxValue = value;
-                // Restores the raw value only when it fits. Otherwise Value keeps its current
-                // result.
-                if (this.RawValue <= value)
-                {
-                    this._value = this.RawValue;
-                }
+                // Clamps the raw value again against both bounds, so it is restored where it fits.
+                this.Value = this.RawValue;
             }
         }
         /// <summary>最小値</summary>
@@ -31,10 +27,7 @@ namespace WebCamDriver.Models.States
             set
             {
                 _minValue = value;
-                if (this.RawValue >= _minValue)
-                {
-                    this._value = this.RawValue;
-                }
+                this.Value = this.RawValue;
             }
         }
 
@@ -51,8 +44,8 @@ namespace WebCamDriver.Models.States
                 // Max 7000, setting 8000 gives Value 7000, and raising Max to 9000 gives 8000.
                 RawValue = value;
 
-                // Clamps against the bounds set at this moment, so initialisers must set Value
-                // after Max and Min.
+                // Clamps against the bounds set at this moment; Max and Min clamp the raw value
+                // again when they change.
                 if (value > Max)
                 {
                     value = Max;
