@@ -76,7 +76,7 @@ namespace WebCamDriver.Models.Reducers
                 info.ExposureCompensation = info.ExposureCompensation.Unchanged();
                 info.ClearScanMin = info.ClearScanMin.Unchanged();
                 info.InfraredMode = info.InfraredMode.Unchanged();
-                foreach (var raw in info.RawValues.Where(r => r.Value.IsChanged).ToList())
+                foreach (var raw in info.RawValues.Where(r => r.Value.ChangeType != ChangeType.Initial).ToList())
                 {
                     info.RawValues[raw.Key] = raw.Value.Unchanged();
                 }
